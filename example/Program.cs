@@ -22,9 +22,9 @@ Language language = new Language();
 language.LoadStrings();
 foreach (SkinDef skin in BodyCatalog.skins[BodyCatalog.FindBodyIndex(body)])
 {
-    Console.WriteLine($"Skin {skin.name}: {language.GetLocalizedStringByToken(skin.nameToken)}, {skin.icon?.name}");
+    Console.WriteLine($"Skin {skin.name}: {language.GetLocalizedStringByToken(skin.nameToken)}, {skin.icon.name}");
     foreach (CharacterModel.RendererInfo info in skin.rendererInfos)
-        Console.WriteLine($"{info.renderer.name}: {info.defaultMaterial.name}, {info.defaultMaterial.shader?.name}, {info.defaultShadowCastingMode}");
+        Console.WriteLine($"{info.renderer.name}: {info.defaultMaterial.name}, {info.defaultMaterial.shader.name}, {info.defaultShadowCastingMode}");
     foreach (SkinDef.MeshReplacement replacement in skin.meshReplacements)
-        Console.WriteLine($"{replacement.renderer.name}: {replacement.mesh?.name}");
+        Console.WriteLine($"{replacement.renderer.name}: {replacement.mesh.name}");
 }
